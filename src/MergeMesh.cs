@@ -53,9 +53,8 @@ public class MergeMesh : MonoBehaviour
             }
             else
             {
-                // Stops at the first destroyed piece, so later pieces stay hidden and the merged
-                // mesh stays enabled.
-                return;
+                // A destroyed piece is skipped, so the pieces after it are shown too.
+                continue;
             }
         }
 
