@@ -1,23 +1,21 @@
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+// Each test plays the example's scene; building it clears the scene first.
 public class JobTests
 {
+    readonly Demo d = new();
+    static void Near(Vector3 expected, Vector3 actual) => Assert.Equal(expected.ToString(), actual.ToString());
+
     [Fact]
     public void CameraKeepsItsStartOffsetAndClosesAFractionEachStep()
     {
-        Engine.Clear();
-        var target = new GameObject("Tank");
-        var cam = new GameObject("Camera");
-        cam.transform.position = new Vector3(0, 5, -5);
-        var follow = cam.AddComponent<CameraFollow>();
-        (follow.CamTarget, follow.SmoothCam) = (target.transform, 5);
-        Engine.Frame();
-        target.transform.position = new Vector3(10, 0, 0);
-        Engine.Frame();
-        Assert.Equal(1, cam.transform.position.x, 3);
-        Assert.Equal(5, cam.transform.position.y, 3);
+        Demo.Play(1);
+        d.Tank.transform.position = new(10, 0.5f, 0);
+        Demo.Play(1);
+        Near(new(1, 6, -6), d.Cam.transform.position);
     }
 }
