@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 [RequireComponent(typeof(MeshFilter))]
@@ -22,7 +23,7 @@ public class MergeMesh : MonoBehaviour
         ParentMatrix = transform.worldToLocalMatrix;
         GetComponent<MeshRenderer>().enabled = true;
         GetComponent<MeshFilter>().mesh = BlankMesh;
-        MeshFilter[] ChildMesh = GetComponentsInChildren<MeshFilter>();
+        MeshFilter[] ChildMesh = GetComponentsInChildren<MeshFilter>().Where(f => f.gameObject != gameObject).ToArray();
         ChildList = new GameObject[ChildMesh.Length];
         CombineInstance[] ParentCombine = new CombineInstance[ChildMesh.Length];
 
@@ -133,6 +134,7 @@ public class MergeMesh : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
+        BlankMesh = new Mesh();
         ManualBatch();
 
     }

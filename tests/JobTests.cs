@@ -111,6 +111,7 @@ public class JobTests
         Assert.Equal(1 / 3f, vertices.Max(v => v.x), 4);
         MoveTank(6.8f);
         Assert.True(!d.Merged && bodies[0].gameObject.activeSelf);
+        bodies[0].velocity = bodies[1].velocity = Vector3.forward;
         MoveTank(0);
         Assert.True(d.Merged);
         foreach (var body in bodies) body.velocity = new(0, 0, 0.1f);
