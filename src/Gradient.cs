@@ -20,29 +20,28 @@ public class Gradient : BaseMeshEffect
             return;
         }
 //  here we create a list of vertexes and call a buil in function in order to define the Top and Bottom by height
-        List<UIVertex> VetexList = new List<UIVertex>();
-        helper.GetUIVertexStream(VetexList);
+        List<UIVertex> VertexList = new List<UIVertex>();
+        helper.GetUIVertexStream(VertexList);
 
-        float TopY = VetexList[0].position.y;
-        float BottomY = VetexList[0].position.y;
+        float MinY = VertexList[0].position.y;
+        float MaxY = VertexList[0].position.y;
 
-        for (int i = 1; i < VetexList.Count; i++)
+        for (int i = 1; i < VertexList.Count; i++)
         {
-            float T = VetexList[i].position.y;
+            float Y = VertexList[i].position.y;
 
 
-            // Despite the names, BottomY ends up as the highest y and TopY as the lowest.
-            if (T > BottomY)
+            if (Y > MaxY)
             {
-                BottomY = T;
+                MaxY = Y;
             }
-            else if ( T < TopY)
+            else if ( Y < MinY)
             {
-                TopY = T;
+                MinY = Y;
             }
         }
         // A flat element gives Height zero and the division below is not finite.
-        float Height = BottomY - TopY;
+        float Height = MaxY - MinY;
         UIVertex U = new UIVertex();
 
         for (int i = 0; i < helper.currentVertCount; i++)
@@ -50,7 +49,7 @@ public class Gradient : BaseMeshEffect
             helper.PopulateUIVertex(ref U, i);
             // GradContrast scales the vertex height before the offset, so values other than 1
             // shift and stretch the blend; Lerp clamps the factor to 0..1.
-            U.color = Color32.Lerp(bottomColor, topColor,((U.position.y * GradContrast) - TopY) / Height);
+            U.color = Color32.Lerp(bottomColor, topColor,((U.position.y * GradContrast) - MinY) / Height);
             helper.SetUIVertex(U,i);
         }
     }
