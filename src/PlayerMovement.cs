@@ -4,10 +4,9 @@ public class PlayerMovement : MonoBehaviour
 {
     public float PlayerSpeed = 4.0f;
     public float RotationSpeed = 4.0f;
-    private float FrameIndependant;
+    private float FrameIndependent;
     private Quaternion PlayerRotation;
     private Rigidbody PlayerRigid;
-    private float CamRayLength;
 
   
     void Start()
@@ -28,14 +27,14 @@ public class PlayerMovement : MonoBehaviour
     {
         if(InV != 0)
         {
-            FrameIndependant = InH * RotationSpeed * Time.deltaTime;
-            PlayerRotation = Quaternion.Euler(0.0f, FrameIndependant, 0.0f);
+            FrameIndependent = InH * RotationSpeed * Time.deltaTime;
+            PlayerRotation = Quaternion.Euler(0.0f, FrameIndependent, 0.0f);
             PlayerRigid.MoveRotation(PlayerRigid.rotation * PlayerRotation);
 
-            FrameIndependant = InV * PlayerSpeed * Time.deltaTime;
+            FrameIndependent = InV * PlayerSpeed * Time.deltaTime;
             // The factor 1000 scales acceleration; speed 4 with full input at a 0.02 s step adds
             // 80 units per second squared.
-            PlayerRigid.AddForce(transform.forward * (1000 * FrameIndependant), ForceMode.Acceleration);
+            PlayerRigid.AddForce(transform.forward * (1000 * FrameIndependent), ForceMode.Acceleration);
         }
         
 
