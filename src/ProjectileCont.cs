@@ -15,8 +15,7 @@ public class ProjectileCont : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
-        Vector3 FMoce = transform.rotation * Vector3.forward;
-        GetComponent<Rigidbody>().AddForce(FMoce * FirePower, ForceMode.Impulse);
+        GetComponent<Rigidbody>().AddForce(transform.rotation * Vector3.forward * FirePower, ForceMode.Impulse);
     }
     void OnCollisionEnter(Collision TheContact)
     {
