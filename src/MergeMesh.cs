@@ -48,14 +48,9 @@ public class MergeMesh : MonoBehaviour
     {
         for (int i = 0; i < ChildList.Length; i++)
         {
-            if (ChildList[i].gameObject != null)
+            if (ChildList[i] != null)
             {
-                ChildList[i].gameObject.SetActive(true);
-            }
-            else
-            {
-                // A destroyed piece is skipped, so the pieces after it are shown too.
-                continue;
+                ChildList[i].SetActive(true);
             }
         }
 
@@ -73,12 +68,12 @@ public class MergeMesh : MonoBehaviour
         for (int i = 0; i < ChildList.Length; i++)
         {
 
-            if (ChildList[i].gameObject != null)
+            if (ChildList[i] != null)
             {
                 Total++;
-                if (ChildList[i].gameObject.GetComponent<Rigidbody>() != null)
+                if (ChildList[i].GetComponent<Rigidbody>() != null)
                 {
-                    if (ChildList[i].gameObject.GetComponent<Rigidbody>().IsSleeping())
+                    if (ChildList[i].GetComponent<Rigidbody>().IsSleeping())
                     {
                         SleepSuccess++;
                     }

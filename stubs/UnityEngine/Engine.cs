@@ -29,7 +29,6 @@ public class GameObject : Object
     public int layer;
     internal readonly List<Component> components = new();
     public Transform transform { get; }
-    public GameObject gameObject => this;
     public bool activeSelf { get; internal set; } = true;
     public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
     public GameObject() { transform = (Transform)Attach(new Transform()); Engine.scene.Add(this); }
